@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CurrentItems : ScriptableObject 
+{
+	public MalletItem mallet;
+
+    public StoreItem background;
+}

@@ -1,0 +1,7 @@
+namespace Facebook.Unity {
+    public interface IGroupCreateResult : IResult {
+        string GroupId {
+            get;
+        }
+    }
+}

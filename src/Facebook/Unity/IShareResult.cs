@@ -1,0 +1,7 @@
+namespace Facebook.Unity {
+    public interface IShareResult : IResult {
+        string PostId {
+            get;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Facebook.Unity {
+
+    /// <summary>
+    /// Open Graph Action types.
+    /// </summary>
+    public enum OGActionType {
+        SEND,
+        ASKFOR,
+        TURN
+    }
+}

@@ -1,0 +1,11 @@
+namespace Facebook.Unity {
+    /// <summary>
+    /// Share dialog modes.
+    /// </summary>
+    public enum ShareDialogMode {
+        AUTOMATIC,
+        NATIVE,
+        WEB,
+        FEED
+    }
+}
