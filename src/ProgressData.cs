@@ -71,6 +71,7 @@ public class ProgressData : MonoBehaviour
         if (0 < amount)
         {
             data.Add(amount);
+            SetDirty();
         }
     }
 

@@ -26,6 +26,6 @@ public class SaveHelpers
 
 	private static string GetPath()
 	{
-		return Application.persistentDataPath + "LBA.WPS";
+		return Path.Combine(Application.persistentDataPath, "LBA.WPS");
 	}
 }
