@@ -53,7 +53,7 @@ public class GameHost
         gameUI.m_WheelStates = new[] { GAMESTATES.READY, GAMESTATES.SET, GAMESTATES.GO };
         gameUI.m_StatesScore = new[] { "Ready", "Set", "Go", "", "", "", "" };
         gameUI.m_StatesScoreEndSize = new[] { 120, 120, 150, 0, 0, 0, 0 };
-        gameUI.m_textScore = Label(manager, "txtScore", "0");
+        gameUI.m_textScore = Label(manager, "m_textScore", "0");
 
         GameObject canvas = Make(null, "Canvas", false);
         canvas.AddComponent<Canvas>();
@@ -82,7 +82,7 @@ public class GameHost
 
         menu.btnPause = Make<Button>(canvas, "btnPause", false);
         menu.inGameGemsPanel = Make(canvas, "inGameGemsPanel", false);
-        gameUI.m_textGems = Label(menu.inGameGemsPanel, "txtInGameGems", "0");
+        gameUI.m_textGems = Label(menu.inGameGemsPanel, "m_textGems", "0");
 
         menu.pauseMenu = Make(canvas, "pauseMenu", false);
         menu.txtPausedHighscore = Label(menu.pauseMenu, "txtPausedHighscore", "");
@@ -212,7 +212,7 @@ public class GameHost
             else if (child.GetComponent<Button>() is Button button)
                 own += indent + (button.interactable ? "[" + child.name + "]" : child.name + " (can't be clicked)") + "\n";
             if (text != null && text.enabled)
-                own += indent + child.name + ": " + text.text + "\n";
+                own += indent + child.name + ": " + text.text.Replace("\n", " / ") + "\n";
             else if (image != null && image.enabled && image.sprite != null)
                 own += indent + child.name + " <" + image.sprite.name + ">\n";
             string inner = Describe(child, indent + "  ");

@@ -1,0 +1,144 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts each test as the Unity player starts a run: the game's and the engine's static fields as at
+/// start, the settings cleared, and a new save folder unless a restart keeps the old one. Tests drive the
+/// scene that example/ builds through its typed commands.
+/// </summary>
+public static class Fresh
+{
+    static Dictionary<FieldInfo, object> s_Initial;
+
+    static readonly string[] Settings = { "FB_USER_ID", "FB_FIRST_NAME", "FB_LAST_NAME", "FB_LOGIN_ERROR", "UNITY_ADS", "UNITY_INTERNET_REACHABILITY" };
+
+    static readonly string[][] Segments = { new[] { "pink" }, new[] { "blue" }, new[] { "yellow" }, new[] { "blue", "pink" }, new[] { "yellow", "blue" }, new[] { "yellow", "pink" }, new[] { "yellow", "blue", "pink" }, new[] { "gem" } };
+
+    /// <summary>A new run: fresh statics and settings; a new save folder unless one is given.</summary>
+    public static void Start(string dataPath = null)
+    {
+        IEnumerable<FieldInfo> fields = new[] { typeof(GameManager).Assembly, typeof(UnityEngine.Object).Assembly }
+            .SelectMany(a => a.GetTypes()).Where(t => !t.Name.Contains('<') && !t.ContainsGenericParameters)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            .Where(f => !f.IsLiteral && !f.IsInitOnly);
+        s_Initial ??= fields.ToDictionary(f => f, f => f.GetValue(null));
+        foreach (KeyValuePair<FieldInfo, object> field in s_Initial)
+            field.Key.SetValue(null, field.Value == null || field.Value is string || field.Value.GetType().IsValueType ? field.Value : Activator.CreateInstance(field.Value.GetType()));
+        foreach (string setting in Settings)
+            Environment.SetEnvironmentVariable(setting, null);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath ?? Directory.CreateTempSubdirectory("game-test").FullName);
+    }
+
+    public static GameHost Game(string dataPath = null)
+    {
+        Start(dataPath);
+        return new GameHost();
+    }
+
+    /// <summary>A new run on the same save folder, after the settings that a test gives.</summary>
+    public static GameHost Restart(params (string name, string value)[] settings)
+    {
+        Start(Application.persistentDataPath);
+        foreach ((string name, string value) in settings)
+            Environment.SetEnvironmentVariable(name, value);
+        return new GameHost();
+    }
+
+    /// <summary>A run whose tutorial was already seen.</summary>
+    public static GameHost Played()
+    {
+        Start();
+        PlayerPrefs.SetInt(GameManager.FIRSTTIMEPLAYING, 1);
+        return new GameHost();
+    }
+
+    public static string Text(string name)
+    {
+        return GameObject.Find(name)?.GetComponent<Text>().text;
+    }
+
+    public static bool Shown(string name)
+    {
+        return GameObject.Find(name) != null;
+    }
+
+    /// <summary>Runs frames until the condition holds; fails after that many seconds of frames.</summary>
+    public static void Until(Func<bool> condition, double seconds = 30)
+    {
+        for (int frame = 0; !condition(); frame++)
+        {
+            Assert.True(frame < seconds * 60, "the condition did not come true in " + seconds + " seconds");
+            Engine.Frame();
+        }
+    }
+
+    /// <summary>Runs a coroutine of the game on the scene's frames until it ends.</summary>
+    public static void Run(IEnumerator routine)
+    {
+        Coroutine coroutine = GameObject.Find("GameManager").GetComponent<GameManager>().StartCoroutine(routine);
+        bool done = false;
+        GameObject.Find("GameManager").GetComponent<GameManager>().StartCoroutine(After(coroutine, () => done = true));
+        Until(() => done);
+    }
+
+    static IEnumerator After(Coroutine coroutine, Action then)
+    {
+        yield return coroutine;
+        then();
+    }
+
+    /// <summary>The colours that the wheel's angle says to hit.</summary>
+    public static string[] ToHit()
+    {
+        return Segments[(int)Math.Round(GameObject.Find("Wheel").transform.eulerAngles.z / 45) % 8];
+    }
+
+    /// <summary>Waits for a geemy fully up whose colour is (or is not) one to hit; its hole.</summary>
+    public static int UpHole(bool right)
+    {
+        GeemyActions[] holes = GameObject.Find("Holes").GetComponentsInChildren<GeemyActions>();
+        int found = -1;
+        Until(() =>
+        {
+            found = Array.FindIndex(holes, h => h.m_transGeemies.localPosition.y > 0.6f && h.m_Geemies.Any(g => g.activeSelf && ToHit().Contains(g.name) == right));
+            return found >= 0;
+        });
+        return found;
+    }
+
+    public static string Colour(int hole)
+    {
+        return GameObject.Find("Hole" + hole).GetComponent<GeemyActions>().m_Geemies.First(g => g.activeSelf).name;
+    }
+}
+
+public static class Player
+{
+    /// <summary>Plays as a careful player until the condition holds: taps each right geemy, and each gem, once it is up.</summary>
+    public static void PlayUntil(this GameHost game, Func<bool> condition, double seconds = 150)
+    {
+        GeemyActions[] holes = GameObject.Find("Holes").GetComponentsInChildren<GeemyActions>();
+        HashSet<GeemyActions> tapped = new HashSet<GeemyActions>();
+        Fresh.Until(() =>
+        {
+            tapped.RemoveWhere(h => !h.m_bActive);
+            int hole = Array.FindIndex(holes, h => !tapped.Contains(h) && h.m_transGeemies.localPosition.y > 0.6f
+                && h.m_Geemies.Any(g => g.activeSelf && (g.name == "gem" || Fresh.ToHit().Contains(g.name))));
+            if (hole >= 0)
+            {
+                tapped.Add(holes[hole]);
+                game.Command("tap " + hole);
+            }
+            return condition();
+        }, seconds);
+    }
+}
