@@ -102,17 +102,18 @@ public static class Fresh
         return Segments[(int)Math.Round(GameObject.Find("Wheel").transform.eulerAngles.z / 45) % 8];
     }
 
-    /// <summary>Waits for a geemy fully up whose colour is (or is not) one to hit; its hole.</summary>
+    /// <summary>A hole whose geemy is fully up and of a colour to hit (or not), else -1.</summary>
+    public static int Find(bool right)
+    {
+        return Array.FindIndex(GameObject.Find("Holes").GetComponentsInChildren<GeemyActions>(),
+            h => h.m_transGeemies.localPosition.y > 0.6f && h.m_Geemies.Any(g => g.activeSelf && ToHit().Contains(g.name) == right));
+    }
+
+    /// <summary>Waits for such a geemy; its hole.</summary>
     public static int UpHole(bool right)
     {
-        GeemyActions[] holes = GameObject.Find("Holes").GetComponentsInChildren<GeemyActions>();
-        int found = -1;
-        Until(() =>
-        {
-            found = Array.FindIndex(holes, h => h.m_transGeemies.localPosition.y > 0.6f && h.m_Geemies.Any(g => g.activeSelf && ToHit().Contains(g.name) == right));
-            return found >= 0;
-        });
-        return found;
+        Until(() => Find(right) >= 0);
+        return Find(right);
     }
 
     public static string Colour(int hole)

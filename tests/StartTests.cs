@@ -67,7 +67,8 @@ public class StartTests
     {
         GameHost game = Fresh.Played();
         game.Command("click btnPlay");
-        game.Command("tap " + Fresh.UpHole(false));
+        game.PlayUntil(() => Fresh.Find(false) >= 0);
+        game.Command("tap " + Fresh.Find(false));
         Fresh.Until(() => Fresh.Shown("gameOverMenu"), 1);
     }
 
