@@ -71,12 +71,16 @@ public static class Fresh
         return GameObject.Find(name) != null;
     }
 
-    /// <summary>Runs frames until the condition holds; fails after that many seconds of frames.</summary>
+    /// <summary>
+    /// Runs frames until the condition holds; fails once that many seconds have passed both in frames
+    /// and in real time (the Parse tasks run on other threads).
+    /// </summary>
     public static void Until(Func<bool> condition, double seconds = 30)
     {
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         for (int frame = 0; !condition(); frame++)
         {
-            Assert.True(frame < seconds * 60, "the condition did not come true in " + seconds + " seconds");
+            Assert.True(frame < seconds * 60 || clock.Elapsed.TotalSeconds < seconds, "the condition did not come true in " + seconds + " seconds");
             Engine.Frame();
         }
     }
