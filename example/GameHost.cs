@@ -18,7 +18,7 @@ public class GameHost
 
     readonly GameObject assets = Make(null, "Assets", false);
     readonly GeemyActions[] holes = new GeemyActions[9];
-    Transform wheel;
+    readonly Transform wheel;
 
     /// <summary>Builds the scene while inactive, then activates it and runs its first frame.</summary>
     public GameHost()

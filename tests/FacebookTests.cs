@@ -87,7 +87,7 @@ public class FacebookTests
     {
         Fresh.Start();
         GameHost game = Fresh.Restart(Account("11", "Ann", "Lee"));
-        LeaderboardTests.Player("22", "Bob", 9);
+        Fresh.OnBoard("22", "Bob", 9);
         Login(game);
         Transform content = GameObject.Find("Content").transform;
         Fresh.Until(() => content.childCount == 1, 2);
@@ -123,12 +123,12 @@ public class FacebookTests
         Login(game);
         game.Command("click btnLeaderboardClose");
         int points = PlayForPoints(game);
-        Fresh.Until(() => LeaderboardTests.Answer<int>(done => LeaderboardDataManager.GetScore("11", done)) == points, 2);
+        Fresh.Until(() => Fresh.Answer<int>(done => LeaderboardDataManager.GetScore("11", done)) == points, 2);
 
-        LeaderboardTests.Answer<bool>(done => LeaderboardDataManager.UpdateScore("11", 10000, () => done(true)));
+        Fresh.Answer<bool>(done => LeaderboardDataManager.UpdateScore("11", 10000, () => done(true)));
         PlayForPoints(game);
         System.Threading.Thread.Sleep(300);
-        Assert.Equal(10000, LeaderboardTests.Answer<int>(done => LeaderboardDataManager.GetScore("11", done)));
+        Assert.Equal(10000, Fresh.Answer<int>(done => LeaderboardDataManager.GetScore("11", done)));
     }
 
     [Fact]
@@ -137,7 +137,7 @@ public class FacebookTests
         Fresh.Start();
         PlayerPrefs.SetInt("Highscore", 20);
         ParseObject.RegisterSubclass<Leaderboard_Scores>();
-        LeaderboardTests.Player("11", "Ann", 50);
+        Fresh.OnBoard("11", "Ann", 50);
         Environment.SetEnvironmentVariable("FB_USER_ID", "11");
         FB_Helpers.LoginFacebook(true, result => { });
         new GameHost();

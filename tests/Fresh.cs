@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -98,6 +99,31 @@ public static class Fresh
     {
         yield return coroutine;
         then();
+    }
+
+    /// <summary>Runs one of LeaderboardDataManager's coroutines to its end; they poll the Parse tasks.</summary>
+    public static void Drain(IEnumerator routine)
+    {
+        while (routine.MoveNext())
+            Thread.Sleep(1);
+    }
+
+    /// <summary>Calls with a callback and waits for it, which runs on another thread.</summary>
+    public static T Answer<T>(Action<Action<T>> call)
+    {
+        T answer = default(T);
+        using (ManualResetEventSlim done = new ManualResetEventSlim())
+        {
+            call(a => { answer = a; done.Set(); });
+            Assert.True(done.Wait(5000), "no answer came");
+        }
+        return answer;
+    }
+
+    public static void OnBoard(string id, string name, int score)
+    {
+        Drain(LeaderboardDataManager.CreateUserIfExists(id, name, "Doe", LOGINTYPE.FACEBOOK, () => { }, null));
+        Answer<bool>(done => LeaderboardDataManager.UpdateScore(id, score, () => done(true)));
     }
 
     /// <summary>The colours that the wheel's angle says to hit.</summary>

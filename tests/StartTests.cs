@@ -127,7 +127,7 @@ public class StartTests
     }
 
     [Fact]
-    public void HomeFromPauseShowsTheMainMenuWithTheGameReset()
+    public void HomeFromPauseOrGameOverShowsTheMainMenuWithTheGameReset()
     {
         GameHost game = Fresh.Played();
         game.Command("click btnPlay");
@@ -139,6 +139,13 @@ public class StartTests
         Assert.Equal(1f, Time.timeScale);
         game.Command("wait 5");
         Assert.DoesNotContain(GameObject.Find("Holes").GetComponentsInChildren<GeemyActions>(), h => h.m_bActive);
+
+        game.Command("click btnPlay");
+        Fresh.Until(() => Fresh.Shown("btnReplay"));
+        game.Command("click btnHome");
+        Assert.True(Fresh.Shown("btnPlay"));
+        Assert.False(Fresh.Shown("gameOverMenu"));
+        Assert.Equal((0, 0), (GameManager.m_nRound, GameManager.m_nPoints));
     }
 
     [Fact]
