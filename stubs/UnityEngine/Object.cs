@@ -70,11 +70,6 @@ namespace UnityEngine
 
         public Transform transform { get; }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public bool activeSelf
         {
             get { return m_Active; }
@@ -256,7 +251,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return m_Parent; }
-            set { SetParent(value); }
         }
 
         public Transform root
@@ -285,11 +279,6 @@ namespace UnityEngine
                     return null;
             }
             return current;
-        }
-
-        public void SetParent(Transform parent)
-        {
-            SetParent(parent, true);
         }
 
         public void SetParent(Transform parent, bool worldPositionStays)
