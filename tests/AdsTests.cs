@@ -12,9 +12,7 @@ public class AdsTests
         Fresh.Start();
         PlayerPrefs.SetInt(GameManager.FIRSTTIMEPLAYING, 1);
         GameHost game = Fresh.Restart(settings);
-        game.Command("click btnPlay");
-        game.PlayUntil(() => GameManager.m_nPoints > 0);
-        Fresh.Until(() => Fresh.Shown("btnContinue"));
+        game.PlayToGameOver();
         return game;
     }
 

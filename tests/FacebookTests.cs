@@ -22,10 +22,7 @@ public class FacebookTests
 
     static int PlayForPoints(GameHost game)
     {
-        game.Command("click btnPlay");
-        game.PlayUntil(() => GameManager.m_nPoints > 0);
-        Fresh.Until(() => Fresh.Shown("btnReplay"));
-        int points = GameManager.m_nPoints;
+        int points = game.PlayToGameOver();
         game.Command("click btnHome");
         return points;
     }

@@ -154,6 +154,15 @@ public static class Fresh
 
 public static class Player
 {
+    /// <summary>Plays until the first points, then lets a geemy go; the points at game over.</summary>
+    public static int PlayToGameOver(this GameHost game)
+    {
+        game.Command("click btnPlay");
+        game.PlayUntil(() => GameManager.m_nPoints > 0);
+        Fresh.Until(() => Fresh.Shown("btnReplay"));
+        return GameManager.m_nPoints;
+    }
+
     /// <summary>Plays as a careful player until the condition holds: taps each right geemy, and each gem, once it is up.</summary>
     public static void PlayUntil(this GameHost game, Func<bool> condition, double seconds = 150)
     {
