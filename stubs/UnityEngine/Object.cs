@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: objects, components, behaviours and the transform hierarchy.
 // Only what the game, example/ and the tests call; no rendering, physics engine or serialization.
+// LookAt turns nothing: nothing reads the rotation it would give.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -35,11 +36,6 @@ namespace UnityEngine
         {
             if (!ReferenceEquals(obj, null))
                 Engine.s_ToDestroy.Add(obj);
-        }
-
-        public override string ToString()
-        {
-            return name;
         }
     }
 
@@ -167,11 +163,6 @@ namespace UnityEngine
         {
             get { return gameObject.name; }
             set { gameObject.name = value; }
-        }
-
-        public string tag
-        {
-            get { return gameObject.tag; }
         }
 
         public bool CompareTag(string tag)
@@ -305,14 +296,7 @@ namespace UnityEngine
             eulerAngles += eulers;
         }
 
-        /// <summary>Records the turn towards the target as yaw and pitch.</summary>
-        public void LookAt(Transform target)
-        {
-            Vector3 d = target.position - position;
-            float yaw = (float)(Math.Atan2(d.x, d.z) * 180 / Math.PI);
-            float pitch = (float)(-Math.Atan2(d.y, Math.Sqrt(d.x * d.x + d.z * d.z)) * 180 / Math.PI);
-            eulerAngles = new Vector3(pitch, yaw, 0);
-        }
+        public void LookAt(Transform target) { }
 
         public IEnumerator GetEnumerator()
         {

@@ -193,11 +193,9 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool ignoreListenerPause;
-        public bool isPlaying;
+        public void Play() { }
 
-        public void Play() { isPlaying = true; }
-
-        public void PlayOneShot(AudioClip clip) { isPlaying = true; }
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     public static class AudioListener
@@ -208,9 +206,7 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying;
-
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 
     public class Canvas : Behaviour
@@ -231,11 +227,9 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, name = texture.name };
+            return new Sprite { name = texture.name };
         }
     }
 
