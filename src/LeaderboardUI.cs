@@ -258,6 +258,7 @@ public class LeaderboardUI : MonoBehaviour {
     void OnLogout()
     {
         FB_Helpers.LogoutFB ();
+        DeleteHighscores ();
         contentPanel.SetActive (false);
         loginFacebook.SetActive (true);
     }

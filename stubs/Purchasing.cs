@@ -1,6 +1,7 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): no store is reached and nobody pays. Initialisation
-// answers at once with the products asked for, each priced with the placeholder "$-.--"; every purchase
-// fails as declined, unless a test's own call (UnityPurchasing.ApproveNextPurchase) pays for it.
+// answers at once with the products asked for, each priced with the placeholder "$-.--", unless there is
+// no internet connection: then, as Unity IAP, it never answers. Every purchase fails as declined, unless
+// a test's own call (UnityPurchasing.ApproveNextPurchase) pays for it.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -38,7 +39,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            m_Products.Add(new Product { definition = new ProductDefinition { id = id, type = type } });
+            m_Products.Add(new Product { definition = new ProductDefinition { id = id } });
             return this;
         }
     }
@@ -46,7 +47,6 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id;
-        public ProductType type;
     }
 
     public class ProductMetadata
@@ -89,12 +89,9 @@ namespace UnityEngine.Purchasing
     {
         static bool s_PayNext;
 
-        /// <summary>A test holds initialisation back with this; Initialize then never answers.</summary>
-        public static bool holdInitialization;
-
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            if (!holdInitialization)
+            if (Application.internetReachability != NetworkReachability.NotReachable)
                 listener.OnInitialized(new StoreController(listener, builder.m_Products), new Extensions());
         }
 

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
@@ -76,23 +75,16 @@ public class AdsTests
     [Fact]
     public void EachRoundAfterTheFirstAndTheGameOverAreSentToAnalytics()
     {
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        try
+        string output = Fresh.Printed(() =>
         {
             GameHost game = Fresh.Played();
             game.Command("click btnPlay");
             game.PlayUntil(() => GameManager.m_nRound == 3);
             UnityAnalyticsManager.E_GameOver(95, 40);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("[analytics] RoundCompleted RoundCompleted=Round_1\n", output.ToString());
-        Assert.Contains("[analytics] RoundCompleted RoundCompleted=Round_2\n", output.ToString());
-        Assert.DoesNotContain("Round_3", output.ToString());
-        Assert.Contains("[analytics] GameOver TotalLevelTime=95, Score=40\n", output.ToString());
+        });
+        Assert.Contains("[analytics] RoundCompleted RoundCompleted=Round_1\n", output);
+        Assert.Contains("[analytics] RoundCompleted RoundCompleted=Round_2\n", output);
+        Assert.DoesNotContain("Round_3", output);
+        Assert.Contains("[analytics] GameOver TotalLevelTime=95, Score=40\n", output);
     }
 }

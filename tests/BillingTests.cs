@@ -23,11 +23,10 @@ public class BillingTests
     }
 
     [Fact]
-    public void BeforePurchasingIsReadyTheGemStoreShowsAnErrorThatAClickHides()
+    public void WithoutInternetPurchasingIsNotReadyAndTheGemStoreShowsAnErrorThatAClickHides()
     {
         Fresh.Start();
-        UnityPurchasing.holdInitialization = true;
-        GameHost game = new GameHost();
+        GameHost game = Fresh.Restart(("UNITY_INTERNET_REACHABILITY", "none"));
         game.Command("click btnOpenGemStore");
         Assert.False(Fresh.Shown("GemStore"));
         Assert.Equal("In - App purchases are not available at the moment.", Fresh.Text("txtError"));

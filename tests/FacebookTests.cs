@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Facebook.Unity;
 using Parse;
 using UnityEngine;
@@ -20,9 +21,9 @@ public class FacebookTests
         Fresh.Until(() => Fresh.Shown("contentPanel"), 5);
     }
 
-    static int PlayForPoints(GameHost game)
+    static int PlayForPoints(GameHost game, int above = 0)
     {
-        int points = game.PlayToGameOver();
+        int points = game.PlayToGameOver(above);
         game.Command("click btnHome");
         return points;
     }
@@ -40,22 +41,22 @@ public class FacebookTests
         game.Command("wait 1");
         Assert.Equal(0, GameObject.Find("Content").transform.childCount);
         game.Command("click btnLeaderboardClose");
-        PlayForPoints(game);
+        int annPoints = PlayForPoints(game);
 
         game = Fresh.Restart(Account("22", "Bob", "Ray"));
+        game.Command("click btnLeaderboards");
+        game.Command("click btnLogoutFB");
         Login(game);
         Fresh.Until(() => Fresh.Text("Row0/Name") == "Ann Lee", 2);
         game.Command("click btnLeaderboardClose");
-        PlayForPoints(game);
+        PlayForPoints(game, annPoints);
         Fresh.Until(() => new ParseQuery<Leaderboard_Scores>().WhereGreaterThan("Score", 0).CountAsync().Result == 2, 2);
 
         game.Command("click btnLeaderboards");
         Fresh.Until(() => Fresh.Shown("Row1/Name"), 2);
-        Assert.True(int.Parse(Fresh.Text("Row0/Score")) >= int.Parse(Fresh.Text("Row1/Score")));
-        Assert.Equal(new[] { "1", "2" }, new[] { Fresh.Text("Row0/Position"), Fresh.Text("Row1/Position") });
+        Assert.Equal(new[] { "1", "Bob Ray", "2", "Ann Lee", annPoints.ToString() }, new[] { "Row0/Position", "Row0/Name", "Row1/Position", "Row1/Name", "Row1/Score" }.Select(Fresh.Text));
         LeaderboardUI board = GameObject.Find("leaderboardPanel").GetComponent<LeaderboardUI>();
-        int own = Fresh.Text("Row0/Name") == "Bob Ray" ? 0 : 1;
-        Assert.Equal(1 - (50f + own * 90f) / 190f, board.m_ScrollRect.normalizedPosition.y, 3);
+        Assert.Equal(1 - 50f / 190f, board.m_ScrollRect.normalizedPosition.y, 3);
         for (int row = 0; row < 2; row++)
         {
             Assert.Equal(board.m_RowColours[row], GameObject.Find("Row" + row).GetComponent<Image>().color);
@@ -80,7 +81,7 @@ public class FacebookTests
     }
 
     [Fact]
-    public void LogoutShowsTheLoginAgainAndClosingRemovesTheRowsThatReopeningListsAfresh()
+    public void LogoutShowsTheLoginAgainAndClosingOrLoggingOutRemovesTheRowsThatReopeningListsAfresh()
     {
         Fresh.Start();
         GameHost game = Fresh.Restart(Account("11", "Ann", "Lee"));
@@ -97,6 +98,11 @@ public class FacebookTests
         Assert.False(FB.IsLoggedIn);
         Assert.True(Fresh.Shown("btnLeaderboardLoginFacebook"));
         Assert.False(Fresh.Shown("contentPanel"));
+        Login(game);
+        System.Threading.Thread.Sleep(300);
+        game.Command("wait 1");
+        Assert.Equal(1, content.childCount);
+        Assert.Equal("Bob Doe", Fresh.Text("Row0/Name"));
     }
 
     [Fact]
@@ -133,11 +139,10 @@ public class FacebookTests
     {
         Fresh.Start();
         PlayerPrefs.SetInt("Highscore", 20);
-        ParseObject.RegisterSubclass<Leaderboard_Scores>();
-        Fresh.OnBoard("11", "Ann", 50);
-        Environment.SetEnvironmentVariable("FB_USER_ID", "11");
-        FB_Helpers.LoginFacebook(true, result => { });
-        new GameHost();
+        Login(Fresh.Restart(Account("11", "Ann", "Lee")));
+        Fresh.Answer<bool>(done => LeaderboardDataManager.UpdateScore("11", 50, () => done(true)));
+
+        Fresh.Restart(Account("11", "Ann", "Lee"));
         Fresh.Until(() => Fresh.Text("txtHighscore") == "Highscore:  50", 2);
         Assert.Equal(50, PlayerPrefs.GetInt("Highscore"));
     }
@@ -147,7 +152,8 @@ public class FacebookTests
     {
         Fresh.Game();
         IShareResult shared = null;
-        LeaderboardDataManager.ShareScore("My score", "I hit 42 geemies", result => shared = result);
+        string printed = Fresh.Printed(() => LeaderboardDataManager.ShareScore("My score", "I hit 42 geemies", result => shared = result));
+        Assert.Equal("ShareLink: My score / I hit 42 geemies\n", printed);
         Assert.True(FB_Helpers.IsResultGood(shared));
         Assert.False(string.IsNullOrEmpty(shared.PostId));
     }

@@ -86,6 +86,23 @@ public static class Fresh
         }
     }
 
+    /// <summary>What the action prints on the console.</summary>
+    public static string Printed(Action action)
+    {
+        StringWriter output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
     /// <summary>Runs a coroutine of the game on the scene's frames until it ends.</summary>
     public static void Run(IEnumerator routine)
     {
@@ -154,11 +171,11 @@ public static class Fresh
 
 public static class Player
 {
-    /// <summary>Plays until the first points, then lets a geemy go; the points at game over.</summary>
-    public static int PlayToGameOver(this GameHost game)
+    /// <summary>Plays until the points pass the given ones, then lets a geemy go; the points at game over.</summary>
+    public static int PlayToGameOver(this GameHost game, int above = 0)
     {
         game.Command("click btnPlay");
-        game.PlayUntil(() => GameManager.m_nPoints > 0);
+        game.PlayUntil(() => GameManager.m_nPoints > above);
         Fresh.Until(() => Fresh.Shown("btnReplay"));
         return GameManager.m_nPoints;
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -68,8 +67,11 @@ public class StartTests
         GameHost game = Fresh.Played();
         game.Command("click btnPlay");
         game.PlayUntil(() => Fresh.Find(false) >= 0);
-        game.Command("tap " + Fresh.Find(false));
+        int hole = Fresh.Find(false);
+        game.Command("tap " + hole);
         Fresh.Until(() => Fresh.Shown("gameOverMenu"), 1);
+        game.Command("wait 1");
+        Assert.Equal(hole, Fresh.Find(false));
     }
 
     [Fact]
@@ -191,13 +193,10 @@ public class StartTests
         game.Command("click btnHowToPlayClose");
         Assert.False(Fresh.Shown("txtHowToPlay"));
 
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
         MenuUI menu = GameObject.Find("Canvas").GetComponent<MenuUI>();
-        game.Command("click " + menu.btnBungeeMummyReborn.name);
-        game.Command("click " + menu.btnBungeeMummyChallenges.name);
-        Console.SetOut(console);
-        Assert.Equal(2, output.ToString().Split('\n').Count(l => l.StartsWith("OpenURL: market://details?id=")));
+        string[] opened = new[] { menu.btnBungeeMummyReborn, menu.btnBungeeMummyChallenges }.Select(button => Fresh.Printed(() => game.Command("click " + button.name))).ToArray();
+        Assert.All(opened, url => Assert.StartsWith("OpenURL: market://details?id=", url));
+        Assert.NotEqual(opened[0], opened[1]);
+        Assert.EndsWith("challenges\n", opened[1]);
     }
 }

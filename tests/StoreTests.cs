@@ -102,21 +102,21 @@ public class StoreTests
     [Fact]
     public void ARestartKeepsTheGemsTheItemsBoughtAndTheItemsChosen()
     {
-        Own(MALLETS.FISH, BACKGROUNDS.STELLAR);
-        GameHost game = Fresh.Restart();
+        GameHost game = Fresh.Game();
+        game.Command("click btnOpenGemStore");
+        for (int ad = 0; ad < 41; ad++)
+            game.Command("click btnGainGems");
+        game.Command("click btnCloseGemStore");
         game.Command("click btnOpenCollectibleStore");
-        game.Command("click Fish");
-        game.Command("click btnNextPage");
-        game.Command("click Stellar");
-        game.Command("click btnGemStore");
-        game.Command("click btnGainGems");
+        foreach (string click in new[] { "Flyswatter", "btnBuy", "btnNextPage", "Marine", "btnBuy" })
+            game.Command("click " + click);
 
         game = Fresh.Restart();
         Assert.Equal("10", Fresh.Text("txtTotalGems"));
-        Assert.True(Fresh.Shown("Background_Stellar(Clone)"));
+        Assert.True(Fresh.Shown("Background_Marine(Clone)"));
         game.Command("click btnOpenCollectibleStore");
-        Assert.True(Fresh.Shown("Fish/tick"));
-        Assert.True(Fresh.Shown("Fish/itemPreview"));
-        Assert.False(Fresh.Shown("Flyswatter/itemPreview"));
+        Assert.True(Fresh.Shown("Flyswatter/tick"));
+        Assert.True(Fresh.Shown("Flyswatter/itemPreview"));
+        Assert.False(Fresh.Shown("Lollipop/itemPreview"));
     }
 }

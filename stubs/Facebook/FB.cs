@@ -1,10 +1,14 @@
 // Stand-in for the Facebook SDK for Unity: no dialog and no server. The account that login signs in
 // comes from FB_USER_ID, FB_FIRST_NAME and FB_LAST_NAME; with no FB_USER_ID, login answers Cancelled,
-// as a dialog closed by the user would, and FB_LOGIN_ERROR makes it answer that error. The graph API
-// answers "me" from that account and a picture request with a blank texture; a share answers a post id.
+// as a dialog closed by the user would, and FB_LOGIN_ERROR makes it answer that error. As the SDK keeps
+// its access token between runs, a login saves the account id in Facebook/AccessToken.txt under
+// Application.persistentDataPath, LogOut deletes that file and Init signs the saved account in again.
+// The graph API answers "me" from that account and a picture request with a blank texture; a share
+// prints its title and description and answers a post id.
 // Compiled with src/, whose Facebook.Unity result interfaces it implements.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 
@@ -39,8 +43,15 @@ namespace Facebook.Unity
             get { return AccessToken.CurrentAccessToken != null; }
         }
 
+        static string TokenPath
+        {
+            get { return Path.Combine(Application.persistentDataPath, "Facebook", "AccessToken.txt"); }
+        }
+
         public static void Init(InitDelegate onInitComplete)
         {
+            if (File.Exists(TokenPath))
+                AccessToken.CurrentAccessToken = new AccessToken(File.ReadAllText(TokenPath));
             IsInitialized = true;
             onInitComplete?.Invoke();
         }
@@ -56,6 +67,8 @@ namespace Facebook.Unity
             else
             {
                 AccessToken.CurrentAccessToken = new AccessToken(userId);
+                Directory.CreateDirectory(Path.GetDirectoryName(TokenPath));
+                File.WriteAllText(TokenPath, userId);
                 callback(new Result { AccessToken = AccessToken.CurrentAccessToken });
             }
         }
@@ -63,6 +76,7 @@ namespace Facebook.Unity
         public static void LogOut()
         {
             AccessToken.CurrentAccessToken = null;
+            File.Delete(TokenPath);
         }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
@@ -89,6 +103,7 @@ namespace Facebook.Unity
 
         public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription, Uri photoURL, FacebookDelegate<IShareResult> callback)
         {
+            Console.WriteLine("ShareLink: " + contentTitle + " / " + contentDescription);
             Result result = new Result { PostId = "post_" + ++s_Posts };
             result.ResultDictionary["id"] = result.PostId;
             callback?.Invoke(result);
@@ -98,7 +113,7 @@ namespace Facebook.Unity
         {
             public string Error { get; set; }
             public IDictionary<string, object> ResultDictionary { get; } = new Dictionary<string, object>();
-            public string RawResult { get { return string.Join("&", ResultDictionary.Select(p => p.Key + "=" + p.Value)); } }
+            public string RawResult { get; }
             public bool Cancelled { get; set; }
             public AccessToken AccessToken { get; set; }
             public IList<object> ResultList { get; } = new List<object>();
