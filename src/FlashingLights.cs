@@ -104,7 +104,7 @@ public class FlashingLights : MonoBehaviour
         {
             int number = nCounter + i;
             if (number >= m_Lights.Length)
-                number = i;
+                number -= m_Lights.Length;
             m_LightOn[i].transform.position = m_Lights[number].transform.position;
             m_LightOnColor[i].color = color[i];
         }

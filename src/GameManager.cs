@@ -122,8 +122,8 @@ public class GameManager : MonoBehaviour
         m_curMinUpDelay = MINEASYUPDELAY;
         m_curMaxSpawnDelay = MAXSPAWNDELAY;
         m_curMinSpawnDelay = MINSPAWNDELAY;
-        m_curMaxSpawnGeemies = 1;
-        m_curMinSpawnGeemies = 3;
+        m_curMaxSpawnGeemies = 3;
+        m_curMinSpawnGeemies = 1;
         m_gameUI.m_textScore.text = "0";
         m_gameUI.m_textGems.text = m_nGems.ToString();
         m_gameUI.flashingLights.m_curState = GAMESTATES.ROUNDDONE;

@@ -41,6 +41,7 @@ public class HammerButton : ItemButton {
 		base.SetTick(isActive);
 		if(isActive)
 		{
+			StopAllCoroutines();
 			StartCoroutine(Rotate());
 		}
 		else

@@ -24,6 +24,9 @@ public class HighscorePanel : MonoBehaviour
 	public void CompareCurrentScoreWithPreviousScore (int currentScore)
 	{
 		score = currentScore;
+		// Enabling the panel already started both loops with the old score.
+		StopAllCoroutines ();
+		scoreBoard.StopAllCoroutines ();
 		scoreBoard.StartCoroutine(scoreBoard.StartFlashingLights ());
 		txtScore.text = currentScore.ToString ();
 		StartCoroutine (FlashScore (currentScore));

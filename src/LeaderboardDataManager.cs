@@ -21,7 +21,7 @@ public class LeaderboardDataManager : MonoBehaviour {
         query.FirstAsync( ).ContinueWith(t => {
             
             int Score = 0;
-            if( t.Result != null)
+            if( !t.IsFaulted && t.Result != null)
             {
                 Score = t.Result.Score;
             }
@@ -48,14 +48,14 @@ public class LeaderboardDataManager : MonoBehaviour {
         query.FirstAsync().ContinueWith(
                                         t => { 
                                          
-                                            if (t.Result == null)
+                                            if (t.IsFaulted || t.Result == null)
                                                 return;
 
                                             Leaderboard_Scores scores = t.Result;
                                             scores.Score = Score;
                                             scores.SaveAsync().ContinueWith( save => {
                                              
-                                                if (onSuccess != null)
+                                                if (onSuccess != null && !save.IsFaulted)
                                                     onSuccess(); } );
                                             });
         
@@ -68,7 +68,7 @@ public class LeaderboardDataManager : MonoBehaviour {
         query.FirstAsync().ContinueWith(
                                         t => { 
             
-             if (t.Result == null)
+             if (t.IsFaulted || t.Result == null)
                  return;
 
                                             Leaderboard_Scores scores = t.Result;
@@ -84,7 +84,7 @@ public class LeaderboardDataManager : MonoBehaviour {
                                             scores.Score = Score;
                                             scores.SaveAsync().ContinueWith( save => {
                                              
-                                                if (onSuccess != null)
+                                                if (onSuccess != null && !save.IsFaulted)
                                                     onSuccess(true,Score);} );
                                             });
         
@@ -101,7 +101,7 @@ public class LeaderboardDataManager : MonoBehaviour {
         Debug.Log ("here");
          Debug.Log (UserID);
 
-        if (task.Result == null)
+        if (task.IsFaulted || task.Result == null)
             yield break;
 
         Leaderboard_Scores leaderScore = task.Result;

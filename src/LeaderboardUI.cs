@@ -50,8 +50,11 @@ public class LeaderboardUI : MonoBehaviour {
         GameObject obj = m_ContentTest.transform.GetChild(nIndex).gameObject ;
         obj = GameObject.Find (obj.name + "/" + "Image");
         Texture2D tex = result.Texture;
-        Sprite test = Sprite.Create(tex, new Rect(0.0f,0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f) );
-        obj.GetComponent<Image> ().sprite = test;
+        if (tex != null)
+        {
+            Sprite test = Sprite.Create(tex, new Rect(0.0f,0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f) );
+            obj.GetComponent<Image> ().sprite = test;
+        }
         nIndex++;
     }
    

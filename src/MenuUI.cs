@@ -573,10 +573,6 @@ public class MenuUI : MonoBehaviour
 
     private void OnRewardedVideoDone(bool done, UnityAdvertsManager.AdResult result)
     {
-        // Subscribed before the result is known, so closing the popup shown on NotReady also
-        // grants the continue; GetReward removes the listener again.
-        btnMoreGamesClose.onClick.AddListener(GetReward);
-
         switch (result)
         {
             case UnityAdvertsManager.AdResult.Finished:
@@ -585,11 +581,15 @@ public class MenuUI : MonoBehaviour
                 break;
 
             case UnityAdvertsManager.AdResult.NotReady:
+                // Closing the popup shown on NotReady also grants the continue; GetReward removes the
+                // listener again.
+                btnMoreGamesClose.onClick.AddListener(GetReward);
                 moreGamesPopup.SetActive(true);
                 break;
 
             case UnityAdvertsManager.AdResult.AnotherAdShowing:
             case UnityAdvertsManager.AdResult.Failed:
+            case UnityAdvertsManager.AdResult.Skipped:
             default:
                 Debug.Log("Show error");
                 // Stops any earlier error display so the 2-second message restarts instead of two
@@ -597,11 +597,6 @@ public class MenuUI : MonoBehaviour
                 StopCoroutine(advertErrorCoroutine);
                 advertErrorCoroutine = ShowAdvertError();
                 StartCoroutine(advertErrorCoroutine);
-                break;
-
-            // A skipped video grants nothing and leaves the game-over screen hidden as
-            // OnContinuePressed left it.
-            case UnityAdvertsManager.AdResult.Skipped:
                 break;
         }
     }

@@ -71,16 +71,16 @@ public class UnityAdvertsManager : MonoBehaviour
     /// <param name="onDone">On done</param>
     public static void ShowAd(AdType adType, Action<bool, AdResult> onDone)
     {
-        // Stored before the busy check, so a call made while an ad is showing replaces the
-        // callback the showing ad will report to.
-        _onDone = onDone;            // returns result to caller
-
+        // Stored after the busy check, so a call made while an ad is showing is answered at once and
+        // the showing ad still reports to its own caller.
         if (_isAdShowing)
         {
-            if (_onDone != null)
-                _onDone(false, AdResult.AnotherAdShowing);
+            if (onDone != null)
+                onDone(false, AdResult.AnotherAdShowing);
             return;
         }
+
+        _onDone = onDone;            // returns result to caller
 
         switch (adType)
         {

@@ -29,6 +29,11 @@ public class UserActions : MonoBehaviour {
 		ChangeHammer(currentItems.mallet);
 	}
 
+	void OnDestroy()
+	{
+		Store.OnMalletChanged -= ChangeHammer;
+	}
+
 	void ChangeHammer(StoreItem newHammer)
 	{
 		if(m_Hammer != null) Destroy(m_Hammer);

@@ -50,11 +50,16 @@ public class AdsTests
         Assert.True(Fresh.Shown("btnReplay"));
         game.Command("wait 2");
         Assert.False(Fresh.Shown("txtAdvertError"));
+        game.Command("click btnHome");
+        game.Command("click btnMoreGamesOpen");
+        game.Command("click btnMoreGamesClose");
+        Assert.False(Fresh.Shown("ContinueTimer"));
 
         game = GameOver();
         Advertisement.nextResult = ShowResult.Skipped;
         game.Command("click btnContinue");
-        Assert.False(Fresh.Shown("ContinueTimer") || Fresh.Shown("gameOverMenu") || Fresh.Shown("moreGamesPopup"));
+        Assert.False(Fresh.Shown("ContinueTimer") || Fresh.Shown("moreGamesPopup"));
+        Assert.True(Fresh.Shown("btnContinue") && Fresh.Shown("btnReplay"));
     }
 
     [Fact]

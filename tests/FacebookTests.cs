@@ -103,6 +103,13 @@ public class FacebookTests
         game.Command("wait 1");
         Assert.Equal(1, content.childCount);
         Assert.Equal("Bob Doe", Fresh.Text("Row0/Name"));
+
+        // A picture that does not come, as when the sign-in has lapsed, still moves on to the next row's.
+        LeaderboardUI board = GameObject.Find("leaderboardPanel").GetComponent<LeaderboardUI>();
+        FB.LogOut();
+        board.nIndex = 0;
+        board.StartCoroutine(board.GetFBImages(new List<Leaderboard_Scores> { new Leaderboard_Scores { User_ID = "22" } }));
+        Assert.Equal(1, board.nIndex);
     }
 
     [Fact]

@@ -138,10 +138,10 @@ namespace Parse
             return this;
         }
 
-        /// <summary>The first match, or null when nothing matches.</summary>
+        /// <summary>The first match; as the SDK's, the task faults when nothing matches.</summary>
         public Task<T> FirstAsync()
         {
-            return Task.Run(() => Find().FirstOrDefault());
+            return Task.Run(() => Find().First());
         }
 
         public Task<IEnumerable<T>> FindAsync()
