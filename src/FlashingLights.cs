@@ -26,8 +26,8 @@ public class FlashingLights : MonoBehaviour
         {
             string name = m_objParentLightOff.transform.GetChild(i).name;
 
-            int bride = name.IndexOf("_");
-            name = name.Remove(0, bride + 1);
+            int separator = name.IndexOf("_");
+            name = name.Remove(0, separator + 1);
             int number = Convert.ToInt32(name) - 1;
 
             m_Lights[number] = m_objParentLightOff.transform.GetChild(i).GetComponent<RectTransform>();
@@ -112,13 +112,13 @@ public class FlashingLights : MonoBehaviour
 
     void UpdateColor(ref Color[] colors)
     {
-        float a = m_LightOnColor.Length;
-        int b = 1;
+        float fLightCount = m_LightOnColor.Length;
+        int nStep = 1;
         for (int i = m_LightOnColor.Length-1; i > 0; i--)
         {
             colors[i] = colors[i-1];
-            colors[i].a = (a/10.0f) * b;
-            b++;
+            colors[i].a = (fLightCount/10.0f) * nStep;
+            nStep++;
         }
 
         if(m_curState == GAMESTATES.GAME)

@@ -38,7 +38,7 @@ public class GeemyActions : MonoBehaviour
     private GEEMYTYPE m_CurType;
     private Transform m_transHammer;
     private float m_lastSpawn = 0f;
-    private AudioSource m_nAudioSource;
+    private AudioSource m_audioSource;
 
     private Vector3 m_HammerStartRot = new Vector3(90, -20, 0);
     private Vector3 m_HammerEndRot = new Vector3(0, -20, 0);
@@ -54,7 +54,7 @@ public class GeemyActions : MonoBehaviour
         m_lastSpawn = 2f;
 
         m_dustPosition = m_dustObject.transform.localPosition;
-        m_nAudioSource = GetComponent<AudioSource>();
+        m_audioSource = GetComponent<AudioSource>();
         
         for (int a = 0; a < m_Geemies.Length - 1; a++)
         {
@@ -120,8 +120,8 @@ public class GeemyActions : MonoBehaviour
         float t = 0;
         Vector3 start = m_transGeemies.localPosition;
 
-        m_nAudioSource.clip = m_GeemyUpSound;
-        m_nAudioSource.Play();
+        m_audioSource.clip = m_GeemyUpSound;
+        m_audioSource.Play();
 
         while (t <= 1)
         {
@@ -202,28 +202,28 @@ public class GeemyActions : MonoBehaviour
         {
             if(m_CurType == GEEMYTYPE.GEM)
             {
-                m_nAudioSource.clip = m_GemHitSound;
+                m_audioSource.clip = m_GemHitSound;
                 GameManager.IncreaseScores(m_CurType);
                 m_stars.Play();
             }
             else if (GameManager.IsCorrectGeemy(m_CurType))
             {
                 int nRandomSound = Random.Range(0, m_HammerHit.Length);
-                m_nAudioSource.clip = m_HammerHit[nRandomSound];
+                m_audioSource.clip = m_HammerHit[nRandomSound];
                 GameManager.IncreaseScores(m_CurType);
                 m_stars.Play();
             }
             else
             {
-                m_nAudioSource.clip = m_HammerMiss;
+                m_audioSource.clip = m_HammerMiss;
             }
             StartCoroutine(DoGeemyDownAnimation());
         }
         else
         {
-            m_nAudioSource.clip = m_HammerEmpty;
+            m_audioSource.clip = m_HammerEmpty;
         }
-        m_nAudioSource.Play();
+        m_audioSource.Play();
         yield return HammerRotation(m_HammerEndRot, m_HammerStartRot);
         m_transHammer.gameObject.SetActive(false);
         m_bHammerAnimRunning = false;

@@ -124,11 +124,11 @@ public class LeaderboardDataManager : MonoBehaviour {
         var query = new ParseQuery<Leaderboard_Scores>()
             .WhereEqualTo("User_ID", UserID);
 
-        Task<int> Exists = query.CountAsync( );
-        while( !Exists.IsCompleted )
+        Task<int> count = query.CountAsync( );
+        while( !count.IsCompleted )
             yield return new WaitForSeconds(0.1f);
 
-        if (Exists.Result != 0)
+        if (count.Result != 0)
         { 
             onSuccess();
             yield break;
@@ -140,12 +140,12 @@ public class LeaderboardDataManager : MonoBehaviour {
         scores.Name = Name;
         scores.Surname = Surname;
         scores.Type = (int)Type;        
-        Task user = scores.SaveAsync();
-        while( !user.IsCompleted )
+        Task save = scores.SaveAsync();
+        while( !save.IsCompleted )
             yield return new WaitForSeconds(0.1f);
 
         
-        if( user.Exception == null )
+        if( save.Exception == null )
         {
             if (onSuccess != null)
                 onSuccess();

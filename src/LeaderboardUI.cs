@@ -52,8 +52,8 @@ public class LeaderboardUI : MonoBehaviour {
         Texture2D tex = result.Texture;
         if (tex != null)
         {
-            Sprite test = Sprite.Create(tex, new Rect(0.0f,0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f) );
-            obj.GetComponent<Image> ().sprite = test;
+            Sprite sprite = Sprite.Create(tex, new Rect(0.0f,0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f) );
+            obj.GetComponent<Image> ().sprite = sprite;
         }
         nIndex++;
     }
@@ -116,8 +116,8 @@ public class LeaderboardUI : MonoBehaviour {
             rectT.localPosition = new Vector2(rectT.localPosition.x ,yPosition);
 
             if (HighScores[i].User_ID == MyUserID) {
-                 float Ham = 1.0f - (Mathf.Abs( yPosition / Height ));
-                m_ScrollRect.normalizedPosition = new Vector2(0.0f, Ham);
+                 float fScrollPosition = 1.0f - (Mathf.Abs( yPosition / Height ));
+                m_ScrollRect.normalizedPosition = new Vector2(0.0f, fScrollPosition);
             }
 
             foreach (var item in m_RowValues)

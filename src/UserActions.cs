@@ -70,12 +70,12 @@ public class UserActions : MonoBehaviour {
 				return;
 			}
 
-			bool bIsBad = false;
+			bool bHitGeemy = false;
 			if (objActions.m_bActive && !objActions.m_bHit && objActions.m_bCanHit ) {
-				bIsBad = true;
+				bHitGeemy = true;
 			}
 
-	    	objActions.HitGeemy (bIsBad);
+	    	objActions.HitGeemy (bHitGeemy);
 		}
 	}
 
