@@ -119,7 +119,7 @@ public class LeaderboardDataManager : MonoBehaviour {
       
     }
     
-    public static IEnumerator CreateUserIfExists(string UserID, string Name, string Surname, LOGINTYPE Type, Action onSuccess, Action onFailed)
+    public static IEnumerator CreateUserIfNotExists(string UserID, string Name, string Surname, LOGINTYPE Type, Action onSuccess, Action onFailed)
     {   
         var query = new ParseQuery<Leaderboard_Scores>()
             .WhereEqualTo("User_ID", UserID);

@@ -93,7 +93,7 @@ public class LeaderboardUI : MonoBehaviour {
         }
     }
 
-    public void GetHighSocres()
+    public void GetHighScores()
     {
         StartCoroutine ( LeaderboardDataManager.GetHighScores (OnGetHighscores));
     }
@@ -191,7 +191,7 @@ public class LeaderboardUI : MonoBehaviour {
         } else if (FB_Helpers.IsLoggedIn ()) {
             contentPanel.SetActive(true);
             loginFacebook.SetActive(false);
-            GetHighSocres ();
+            GetHighScores ();
         }else  {
             contentPanel.SetActive(false);
             loginFacebook.SetActive(true);
@@ -235,10 +235,10 @@ public class LeaderboardUI : MonoBehaviour {
         string LastName = result.ResultDictionary ["last_name"] as string;
         string FirstName = result.ResultDictionary ["first_name"] as string;
 
-        StartCoroutine(LeaderboardDataManager.CreateUserIfExists (FB_Helpers.GetUserID (), FirstName, LastName, LOGINTYPE.FACEBOOK, OnLoginSucess, OnLoginFailed));
+        StartCoroutine(LeaderboardDataManager.CreateUserIfNotExists (FB_Helpers.GetUserID (), FirstName, LastName, LOGINTYPE.FACEBOOK, OnLoginSuccess, OnLoginFailed));
     }
 
-    void OnLoginSucess()
+    void OnLoginSuccess()
     {
         OnLeaderBoardPressed ();
     }

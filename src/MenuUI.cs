@@ -212,14 +212,14 @@ public class MenuUI : MonoBehaviour
         ShowError += errorMessage.ShowError;
         HideError += errorMessage.HideError;
 
-        FB_Helpers.InitFinished += InitFBFinsihed;
+        FB_Helpers.InitFinished += InitFBFinished;
     }
 
     /// <summary>
     /// When logged in to Facebook the highscore shown comes from the leaderboard via OnScore;
     /// otherwise the locally stored value is shown.
     /// </summary>
-    private void InitFBFinsihed()
+    private void InitFBFinished()
     {
         Debug.Log("startMenuui");
         int Highscore = PlayerPrefs.GetInt("Highscore");

@@ -139,7 +139,7 @@ public static class Fresh
 
     public static void OnBoard(string id, string name, int score)
     {
-        Drain(LeaderboardDataManager.CreateUserIfExists(id, name, "Doe", LOGINTYPE.FACEBOOK, () => { }, null));
+        Drain(LeaderboardDataManager.CreateUserIfNotExists(id, name, "Doe", LOGINTYPE.FACEBOOK, () => { }, null));
         Answer<bool>(done => LeaderboardDataManager.UpdateScore(id, score, () => done(true)));
     }
 

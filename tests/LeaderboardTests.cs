@@ -14,12 +14,12 @@ public class LeaderboardTests
     }
 
     [Fact]
-    public void CreateUserIfExistsStoresANewPlayerOnce()
+    public void CreateUserIfNotExistsStoresANewPlayerOnce()
     {
         Fresh.Game();
         int answers = 0;
         for (int i = 0; i < 2; i++)
-            Fresh.Drain(LeaderboardDataManager.CreateUserIfExists("7", "Ann", "Lee", LOGINTYPE.FACEBOOK, () => answers++, null));
+            Fresh.Drain(LeaderboardDataManager.CreateUserIfNotExists("7", "Ann", "Lee", LOGINTYPE.FACEBOOK, () => answers++, null));
         Assert.Equal(2, answers);
         Leaderboard_Scores stored = Assert.Single(Stored("7"));
         Assert.Equal(("Ann", "Lee", 0), (stored.Name, stored.Surname, stored.Score));
