@@ -74,7 +74,7 @@ public class GeemyActions : MonoBehaviour
     public void OnUpdateBackground(StoreItem item)
     {
         Destroy(m_dustObject);
-        m_dustObject = Instantiate(item.dustParticle) as GameObject;
+        m_dustObject = Instantiate(item.dustParticle);
         m_dustObject.transform.SetParent(transform, false);
         m_dustObject.transform.localPosition = m_dustPosition;
         m_dust = m_dustObject.GetComponent<ParticleSystem>();
@@ -125,7 +125,7 @@ public class GeemyActions : MonoBehaviour
 
         while (t <= 1)
         {
-            t += UnityEngine.Time.deltaTime / GEEMY_ANIMATION_TIME;
+            t += Time.deltaTime / GEEMY_ANIMATION_TIME;
             float fYPos = GameManager.EaseOutBack(start.y, m_UpPos.y, 1.2f, t, 2.70158f);
 
             m_transGeemies.localPosition = new Vector3(m_transGeemies.localPosition.x, fYPos, m_transGeemies.localPosition.z);
@@ -148,7 +148,7 @@ public class GeemyActions : MonoBehaviour
 
         while (t <= 1)
         {
-            t += UnityEngine.Time.deltaTime / GEEMY_ANIMATION_TIME_HIT;
+            t += Time.deltaTime / GEEMY_ANIMATION_TIME_HIT;
             m_transGeemies.localPosition = Vector3.Lerp(start, m_DownPos, t);
             if (t >= 0.7)
             {

@@ -32,12 +32,11 @@ public class LeaderboardDataManager : MonoBehaviour {
     {
         var query = new ParseQuery<Leaderboard_Scores>().WhereGreaterThan("Score", 0)
                                                         .OrderByDescending("Score");
-        List<Leaderboard_Scores> scores = new List<Leaderboard_Scores>();
         var task = query.FindAsync();
         while( !task.IsCompleted )
             yield return new WaitForSeconds(0.2f);
         
-        scores = task.Result.ToList();
+        List<Leaderboard_Scores> scores = task.Result.ToList();
         if (onSuccess != null)
             onSuccess(scores);
     }
