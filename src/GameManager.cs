@@ -122,8 +122,8 @@ public class GameManager : MonoBehaviour
         m_curMinUpDelay = MINEASYUPDELAY;
         m_curMaxSpawnDelay = MAXSPAWNDELAY;
         m_curMinSpawnDelay = MINSPAWNDELAY;
-        m_curMaxSpawnGeemies = 3;
-        m_curMinSpawnGeemies = 1;
+        m_curMaxSpawnGeemies = MAXSTARTGEEMIES;
+        m_curMinSpawnGeemies = MINSTARTGEEMIES;
         m_gameUI.m_textScore.text = "0";
         m_gameUI.m_textGems.text = m_nGems.ToString();
         m_gameUI.flashingLights.m_curState = GAMESTATES.ROUNDDONE;
@@ -195,7 +195,7 @@ public class GameManager : MonoBehaviour
             m_curMinUpDelay = MINHARDUPDELAY;
             m_curMaxSpawnGeemies = 15;
             m_curMinSpawnGeemies = 7;
-            return 6;
+            return (int)GEEMYWHEELPOS.THREE;
         }
         else if (m_nBonusRound == m_nRound)
         {
@@ -205,7 +205,7 @@ public class GameManager : MonoBehaviour
             m_curMinSpawnGeemies = 10;
             m_bBonusRound = true;
             m_nBonusRound = m_nRound + (int)Random.Range(MINBONUSROUNDWAIT, MAXBONUSROUNDWAIT);
-            return 7;
+            return (int)GEEMYWHEELPOS.GEM;
         }
         else if (m_nRound <= 10)
         {

@@ -245,7 +245,7 @@ public class GeemyActions : MonoBehaviour
     private void SetGeemyActive(bool bActive)
     {
         int nGeemyIndex = (int)GameManager.GetGeemyIndex(m_CurType);
-        if (nGeemyIndex != -1)
+        if (nGeemyIndex != (int)GEEMYINDEX.NONE)
             m_Geemies[nGeemyIndex].SetActive(bActive);
     }
 
